@@ -1,0 +1,8 @@
+// Replacement for ZenravikCmnLogNet's loggerSetting: only the log file's path.
+namespace ZenravikCmnLogNet
+{
+    public class loggerSetting
+    {
+        public string LogFilePath { get; set; }
+    }
+}
