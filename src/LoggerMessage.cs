@@ -136,7 +136,7 @@ namespace unitCmnMessageLoggerCsharp
                 string[] argText = new string[arg.Length];
                 for (int i = 0; i < arg.Length; i++)
                 {
-                    argText[i] = MessageLogger.TranceMessage.Trancrat(arg[i]);
+                    argText[i] = Getinstance.MessageLogger.TranceMessage.Trancrat(arg[i]);
                 }
                 string text = Getinstance.MessageLogger.TranceMessage.Trancrat(messageID);
                 return string.Format(text, argText);
@@ -175,7 +175,7 @@ namespace unitCmnMessageLoggerCsharp
                 string[] argText = new string[arg.Length];
                 for (int i = 0; i < arg.Length; i++)
                 {
-                    argText[i] = MessageLogger.TranceMessage.Trancrat(local, arg[i]);
+                    argText[i] = Getinstance.MessageLogger.TranceMessage.Trancrat(local, arg[i]);
                 }
                 string text = Getinstance.MessageLogger.TranceMessage.Trancrat(local, messageID);
                 return string.Format(text, argText);
@@ -208,7 +208,7 @@ namespace unitCmnMessageLoggerCsharp
                 {
                     for (i = 0; i < cultures.Length; i++)
                     {
-                        cultures[i].DisplayName = MessageLogger.TranceMessage.Trancrat(local, "k_translation_" + cultures[i].FileName);
+                        cultures[i].DisplayName = Getinstance.MessageLogger.TranceMessage.Trancrat(local, "k_translation_" + cultures[i].FileName);
                     }
                 }
             }

@@ -89,18 +89,40 @@ namespace unitCmnMessageLoggerCsharp.Tests
         }
 
         [Fact]
-        public void GetMessage_fills_arguments_with_their_translations()
+        public void GetMessage_fills_arguments_with_their_translations_on_any_instance()
         {
-            LoggerMessage logger = Initialize(TranslationFolder(""));
-            Assert.Equal("fairu wo hiraku", logger.GetMessage("ja-JP", "k_open", "k_file"));
-            Assert.Equal("Open file", logger.GetMessage("en-US", "k_open", "k_file"));
-            Assert.Equal("Open file", logger.GetMessage("k_open", new[] { "k_file" }));
-            Assert.Equal(new[] { "Eigo", "Nihongo" }, logger.GetCulturelList("ja-JP", true).Select(c => c.DisplayName));
+            Initialize(TranslationFolder(""));
+            LoggerMessage later = new LoggerMessage();
+            GC.SuppressFinalize(later);
+            Assert.Equal("fairu wo hiraku", later.GetMessage("ja-JP", "k_open", "k_file"));
+            Assert.Equal("Open file", later.GetMessage("en-US", "k_open", "k_file"));
+            Assert.Equal("Open file", later.GetMessage("k_open", new[] { "k_file" }));
+            Assert.Equal(new[] { "Eigo", "Nihongo" }, later.GetCulturelList("ja-JP", true).Select(c => c.DisplayName));
+        }
+
+        [Fact]
+        public void All_files_mode_starts_in_the_set_locale_and_answers_in_the_asked_one()
+        {
+            LoggerMessage logger = Initialize(TranslationFolder("ja-JP"));
+            Assert.Equal("Hai", logger.GetMessage("k_ok"));
+            Assert.Equal("OK", logger.GetMessage("en", "k_ok"));
+            Assert.Equal("It is", logger.GetMessage("it's"));
+            // Here every line is merged into one row per key, so the last text wins.
+            Assert.Equal("second", logger.GetMessage("k_dup"));
+            Culture[] cultures = logger.GetCulturelList("en", true);
+            Assert.Equal(new[] { "en", "ja-JP" }, cultures.Select(c => c.Culturename));
+            Assert.Equal(new[] { "English", "Japanese" }, cultures.Select(c => c.DisplayName));
         }
 
         [Fact]
         public void Font_name_and_shlink_rate_come_from_the_loaded_file()
         {
+            Message allFiles = new Message(TranslationFolder("ja-JP"));
+            Assert.Equal("Gothic", allFiles.GetFontName);
+            Assert.Equal(90, allFiles.GetShlinkRate);
+            allFiles.Trancrat("en", "k_ok");
+            Assert.Equal("Arial", allFiles.GetFontName);
+
             Message oneFile = new Message(TranslationFolder(""));
             oneFile.Trancrat("ja-JP", "k_ok");
             Assert.Equal("Gothic", oneFile.GetFontName);

@@ -165,6 +165,8 @@ namespace unitCmnMessageLoggerCsharp.messageTranslation
             _settingModel = messageSetting;
             FileMap = new LocaleFileMap();
             FileMap = XmlReadWriteControl.LoadFromXML(_settingModel.MessageTracelateDirPath + @"\" + "LocalFileMap.xml", FileMap);
+            // Starts in the language that the setting names, in both modes.
+            CurrentLanguage = _settingModel.Locale;
 
 
             CreateMessageDataTabel(FileList);
@@ -212,9 +214,9 @@ namespace unitCmnMessageLoggerCsharp.messageTranslation
                     }
                     else
                     {
-                        // The column comes from the stored language through a
-                        // file-name-to-culture-name round trip.
-                        CurrentLanguage = this.Locale;
+                        // The column is local's file, which becomes the stored language as in
+                        // single-language mode.
+                        CurrentLanguage = strlocal;
                         retString = rows[0][CurrentLanguage].ToString();
                     }
                 }
