@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using unitCmnMessageLoggerCsharp.Util;
 
 namespace unitCmnMessageLoggerCsharp.Tests
 {
@@ -17,10 +18,7 @@ namespace unitCmnMessageLoggerCsharp.Tests
 
         public void Dispose()
         {
-            foreach (string file in Directory.GetFiles(dir, "*", SearchOption.AllDirectories))
-            {
-                File.SetAttributes(file, FileAttributes.Normal);
-            }
+            new FileDirectryControl().RemoveReadonlyAttribute(new DirectoryInfo(dir));
             Directory.Delete(dir, true);
         }
     }
