@@ -23,7 +23,7 @@ namespace unitCmnMessageLoggerCsharp
             {
                 if (instance == null)
                 {
-                    instance = new LoggerMessage();
+                    Interlocked.CompareExchange(ref instance, new LoggerMessage(), null);
                 }
                 return instance;
             }
@@ -36,7 +36,7 @@ namespace unitCmnMessageLoggerCsharp
         {
             if (instance == null)
             {
-                instance = this;
+                Interlocked.CompareExchange(ref instance, this, null);
             }
         }
 
@@ -60,12 +60,13 @@ namespace unitCmnMessageLoggerCsharp
 
         ~LoggerMessage()
         {
-            Dispose();
+            if (this == instance)
+                Dispose();
 
         }
         /// <summary>
-        /// Always disposes the shared instance's model, whichever object is disposed. The finalizer
-        /// calls this too.
+        /// Always disposes the shared instance's model, whichever object is disposed. Only the shared
+        /// instance's finalizer calls this too.
         /// </summary>
         public void Dispose()
         {

@@ -93,17 +93,22 @@ namespace unitCmnMessageLoggerCsharp.Tests
         {
             Initialize(TranslationFolder(""));
             LoggerMessage later = new LoggerMessage();
-            GC.SuppressFinalize(later);
             Assert.Equal("fairu wo hiraku", later.GetMessage("ja-JP", "k_open", "k_file"));
             Assert.Equal("Open file", later.GetMessage("en-US", "k_open", "k_file"));
             Assert.Equal("Open file", later.GetMessage("k_open", new[] { "k_file" }));
             Assert.Equal(new[] { "Eigo", "Nihongo" }, later.GetCulturelList("ja-JP", true).Select(c => c.DisplayName));
+            // Finalizing a later instance leaves the shared model working.
+            new Action(() => new LoggerMessage())();
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
+            Assert.Equal("Hai", LoggerMessage.Getinstance.GetMessage("ja-JP", "k_ok"));
         }
 
         [Fact]
         public void All_files_mode_starts_in_the_set_locale_and_answers_in_the_asked_one()
         {
-            LoggerMessage logger = Initialize(TranslationFolder("ja-JP"));
+            MessageSetting setting = TranslationFolder("ja-JP");
+            LoggerMessage logger = Initialize(setting);
             Assert.Equal("Hai", logger.GetMessage("k_ok"));
             Assert.Equal("OK", logger.GetMessage("en", "k_ok"));
             Assert.Equal("It is", logger.GetMessage("it's"));
@@ -112,6 +117,9 @@ namespace unitCmnMessageLoggerCsharp.Tests
             Culture[] cultures = logger.GetCulturelList("en", true);
             Assert.Equal(new[] { "en", "ja-JP" }, cultures.Select(c => c.Culturename));
             Assert.Equal(new[] { "English", "Japanese" }, cultures.Select(c => c.DisplayName));
+            // A mapped file that is missing stops the start.
+            File.Delete(Path.Combine(dir, "Japanese.tfd"));
+            Assert.Throws<FileNotFoundException>(() => Initialize(setting));
         }
 
         [Fact]

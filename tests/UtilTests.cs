@@ -32,6 +32,14 @@ namespace unitCmnMessageLoggerCsharp.Tests
             LocaleFileMap loaded = XmlReadWriteControl.LoadFromXML(file, new LocaleFileMap());
             Assert.Equal(3, loaded.Culture[0].ID);
             Assert.Equal("Japanese", loaded.Culture[0].FileName);
+            // A failed save leaves the previous file as it was.
+            XmlReadWriteControl.SaveAsXML(file, Tuple.Create(1));
+            Assert.Equal(3, XmlReadWriteControl.LoadFromXML(file, new LocaleFileMap()).Culture[0].ID);
+            // A bare file name is saved in the current folder.
+            string bare = Path.GetFileName(dir) + ".xml";
+            XmlReadWriteControl.SaveAsXML(bare, map);
+            Assert.Equal(3, XmlReadWriteControl.LoadFromXML(bare, new LocaleFileMap()).Culture[0].ID);
+            File.Delete(bare);
 
             LocaleFileMap fallback = new LocaleFileMap();
             Assert.Same(fallback, XmlReadWriteControl.LoadFromXML(Path.Combine(dir, "missing.xml"), fallback));
@@ -96,6 +104,10 @@ namespace unitCmnMessageLoggerCsharp.Tests
             Assert.Equal(FileDirectryControl.FilePathType.File, withCredentials.GetPathType(file));
             Assert.Equal(FileDirectryControl.FilePathType.AccessDinend, withCredentials.GetPathType(Path.Combine(dir, "none")));
             Assert.False(withCredentials.Exist(Path.Combine(dir, "none")));
+            // A destination that does not exist yet is refused only when its folder is.
+            Assert.True(withCredentials.Copy(file, Path.Combine(dir, "copy.txt"), false));
+            Assert.True(withCredentials.Move(Path.Combine(dir, "copy.txt"), Path.Combine(dir, "moved.txt")));
+            Assert.False(withCredentials.Copy(file, Path.Combine(dir, "none", "copy.txt"), false));
         }
     }
 }

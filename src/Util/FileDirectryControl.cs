@@ -153,7 +153,8 @@ namespace unitCmnMessageLoggerCsharp.Util
 
         /// <summary>
         /// Returns false instead of throwing on any failure. The destination is resolved before the
-        /// source so a share refusal on either side stops the copy.
+        /// source so a share refusal on either side stops the copy. A destination that does not exist
+        /// yet counts as refused only when its folder cannot be reached either.
         /// </summary>
         public bool Copy(string Src_Path, string Dst_Path, bool overwrite)
         {
@@ -161,7 +162,7 @@ namespace unitCmnMessageLoggerCsharp.Util
             FilePathType DstPathType = this.GetPathType(Dst_Path);
             try
             {
-                re = this.Exist(Src_Path) && DstPathType != FilePathType.AccessDinend;
+                re = this.Exist(Src_Path) && (DstPathType != FilePathType.AccessDinend || this.Exist(Path.GetDirectoryName(Dst_Path)));
 
                 if(re)
                 {
@@ -203,7 +204,7 @@ namespace unitCmnMessageLoggerCsharp.Util
             FilePathType DstPathType = this.GetPathType(Dst_Path);
             try
             {
-                re = this.Exist(Src_Path) && DstPathType != FilePathType.AccessDinend;
+                re = this.Exist(Src_Path) && (DstPathType != FilePathType.AccessDinend || this.Exist(Path.GetDirectoryName(Dst_Path)));
 
                 if (re)
                 {
@@ -355,7 +356,7 @@ namespace unitCmnMessageLoggerCsharp.Util
             if (parentDir.Exists)
             {
                 FileInfo[] filistemp = parentDir.GetFiles();
-                if(filistemp == null  && filistemp.Length == 0)
+                if(filistemp != null  && filistemp.Length == 0 && parentDir.GetDirectories().Length == 0)
                 {
                     parentDir.Delete();
                 }

@@ -7,7 +7,8 @@ namespace unitCmnMessageLoggerCsharp.Util
     public static class XmlReadWriteControl
     {
         /// <summary>
-        /// Creates the folder if needed and replaces any existing file. Serialization errors are
+        /// Creates the folder if needed and replaces any existing file once the new one has been
+        /// written in full beside it (file + ".tmp"). Serialization errors are
         /// swallowed and the input object is returned unchanged, so success cannot be seen from the
         /// result.
         /// </summary>
@@ -20,7 +21,7 @@ namespace unitCmnMessageLoggerCsharp.Util
                 return default(T);
             }
 
-            DirectoryInfo DirInfo = new DirectoryInfo( Path.GetDirectoryName(file));
+            DirectoryInfo DirInfo = new DirectoryInfo( Path.GetDirectoryName(Path.GetFullPath(file)));
             FileInfo FileInfo = new FileInfo(file);
 
             // 保存フォルダの存在確認
@@ -31,15 +32,10 @@ namespace unitCmnMessageLoggerCsharp.Util
 
             }
 
-            if (FileInfo.Exists)
-            {
-                FileInfo.Delete();
-            }
-
             //シリアライズに失敗した場合
             try
             {
-                s = new FileStream(file, FileMode.Create);
+                s = new FileStream(file + ".tmp", FileMode.Create);
 
                 //不要な名前空間を削除する
                 XmlSerializerNamespaces ns = new XmlSerializerNamespaces();
@@ -54,6 +50,11 @@ namespace unitCmnMessageLoggerCsharp.Util
                 s.Dispose();
                 s = null;
 
+                if (FileInfo.Exists)
+                {
+                    FileInfo.Delete();
+                }
+                File.Move(file + ".tmp", file);
 
             }
             catch(Exception)
@@ -68,6 +69,7 @@ namespace unitCmnMessageLoggerCsharp.Util
                     s.Dispose();
                     s = null;
                 }
+                File.Delete(file + ".tmp");
             }
             return SaveObject;
         }
@@ -91,7 +93,7 @@ namespace unitCmnMessageLoggerCsharp.Util
                 if (File.Exists(file))
                 {
 
-                    s = new FileStream(file, FileMode.Open);
+                    s = new FileStream(file, FileMode.Open, FileAccess.Read);
 
                     XmlSerializer x = new XmlSerializer(typeof(T));
                     T re = (T)x.Deserialize(s);

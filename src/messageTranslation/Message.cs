@@ -199,7 +199,8 @@ namespace unitCmnMessageLoggerCsharp.messageTranslation
                 LoadmassageTable(strlocal);
             }
 
-            // The key itself is returned when the table is empty or no row matches.
+            // The key itself is returned when the table is empty or no row matches, or when the
+            // matching row has no text in the asked language.
             string retString = massage;
             if (table.Rows.Count > 0)
             {
@@ -217,7 +218,7 @@ namespace unitCmnMessageLoggerCsharp.messageTranslation
                         // The column is local's file, which becomes the stored language as in
                         // single-language mode.
                         CurrentLanguage = strlocal;
-                        retString = rows[0][CurrentLanguage].ToString();
+                        retString = rows[0][CurrentLanguage] as string ?? retString;
                     }
                 }
             }
@@ -271,6 +272,7 @@ namespace unitCmnMessageLoggerCsharp.messageTranslation
                 }
             }
             catch {
+                throw;
             }
         }
 
