@@ -23,6 +23,7 @@ namespace unitCmnMessageLoggerCsharp.Util
 
             DirectoryInfo DirInfo = new DirectoryInfo( Path.GetDirectoryName(Path.GetFullPath(file)));
             FileInfo FileInfo = new FileInfo(file);
+            string tmpFile = file + ".tmp";
 
             // 保存フォルダの存在確認
             if (!DirInfo.Exists)
@@ -35,7 +36,7 @@ namespace unitCmnMessageLoggerCsharp.Util
             //シリアライズに失敗した場合
             try
             {
-                s = new FileStream(file + ".tmp", FileMode.Create);
+                s = new FileStream(tmpFile, FileMode.Create);
 
                 //不要な名前空間を削除する
                 XmlSerializerNamespaces ns = new XmlSerializerNamespaces();
@@ -54,7 +55,7 @@ namespace unitCmnMessageLoggerCsharp.Util
                 {
                     FileInfo.Delete();
                 }
-                File.Move(file + ".tmp", file);
+                File.Move(tmpFile, file);
 
             }
             catch(Exception)
@@ -69,7 +70,7 @@ namespace unitCmnMessageLoggerCsharp.Util
                     s.Dispose();
                     s = null;
                 }
-                File.Delete(file + ".tmp");
+                File.Delete(tmpFile);
             }
             return SaveObject;
         }
