@@ -88,15 +88,15 @@ namespace unitCmnMessageLoggerCsharp.messageTranslation
             }
             get
             {
-                string Cultureculture = "en";
+                string culture = "en";
                 //Fileマップファイルから該当カルチャのファイル名に変換
 
-                Cultureculture = FileMap.Culture.Where(row => row.FileName == lang).Select(row => row.Culturename).FirstOrDefault();
-                if (string.IsNullOrWhiteSpace(Cultureculture))
+                culture = FileMap.Culture.Where(row => row.FileName == lang).Select(row => row.Culturename).FirstOrDefault();
+                if (string.IsNullOrWhiteSpace(culture))
                 {
-                    Cultureculture = "en";
+                    culture = "en";
                 }
-                return Cultureculture;
+                return culture;
             }
         }
 
@@ -292,7 +292,7 @@ namespace unitCmnMessageLoggerCsharp.messageTranslation
             this.table.Clear();
             foreach (string s in FileList)
             {
-                string filepath = "#";
+                string line;
 
 
                 using (System.IO.FileStream fileStream = new System.IO.FileStream(this.SettingModel.MessageTracelateDirPath + "\\" + s + Extension, System.IO.FileMode.Open, System.IO.FileAccess.Read))
@@ -301,22 +301,22 @@ namespace unitCmnMessageLoggerCsharp.messageTranslation
                     {
                         int colmunorder = table.Columns[s].Ordinal;
 
-                        while ((filepath = reader.ReadLine()) != null)
+                        while ((line = reader.ReadLine()) != null)
                         {
                             System.Data.DataRow row;
                             // Only the text between the first and a second '=' is used, e.g.
                             // "FontName=Arial" gives "Arial".
-                            if (filepath.StartsWith("FontName"))
+                            if (line.StartsWith("FontName"))
                             {
-                                string[] array = filepath.Split('=');
+                                string[] array = line.Split('=');
                                 if (array.Length > 1)
                                 {
                                     FontName[colmunorder - 1] = array[1];
                                 }
                             }
-                            if (filepath.StartsWith("ShlinkRate"))
+                            if (line.StartsWith("ShlinkRate"))
                             {
-                                string[] array = filepath.Split('=');
+                                string[] array = line.Split('=');
 
                                 if (array.Length > 1)
                                 {
@@ -328,9 +328,9 @@ namespace unitCmnMessageLoggerCsharp.messageTranslation
                             // Entry lines look like "<key>=text". The key loses its angle brackets
                             // and the text loses its leading spaces, e.g. "<k_ok>= OK" gives key
                             // "k_ok" and text "OK". Text after a second '=' is dropped.
-                            if (filepath.Trim().Length > 0 && (filepath.Substring(0, 1) != "[" && filepath.Substring(0, 1) == "<"))
+                            if (line.Trim().Length > 0 && (line.Substring(0, 1) != "[" && line.Substring(0, 1) == "<"))
                             {
-                                string[] array = filepath.Split('=');
+                                string[] array = line.Split('=');
 
                                 if (array.Length > 1)
                                 {
@@ -374,19 +374,19 @@ namespace unitCmnMessageLoggerCsharp.messageTranslation
             {
                 if (System.IO.File.Exists(GetFilepath))
                 {
-                    string filepath = "#";
+                    string line;
 
                     using (System.IO.FileStream fileStream = new System.IO.FileStream(GetFilepath, System.IO.FileMode.Open, System.IO.FileAccess.Read))
                     {
                         using (StreamReader reader = new System.IO.StreamReader(fileStream))
                         {
                             table.Clear();
-                            while ((filepath = reader.ReadLine()) != null)
+                            while ((line = reader.ReadLine()) != null)
                             {
                                 System.Data.DataRow row;
-                                if (filepath.StartsWith("FontName"))
+                                if (line.StartsWith("FontName"))
                                 {
-                                    string[] array = filepath.Split('=');
+                                    string[] array = line.Split('=');
                                     if (array.Length > 1)
                                     {
                                         // Replaced by a one-element array, so index 0 always holds
@@ -394,18 +394,18 @@ namespace unitCmnMessageLoggerCsharp.messageTranslation
                                         FontName = new string[] { array[1] };
                                     }
                                 }
-                                if (filepath.StartsWith("ShlinkRate"))
+                                if (line.StartsWith("ShlinkRate"))
                                 {
-                                    string[] array = filepath.Split('=');
+                                    string[] array = line.Split('=');
 
                                     if (array.Length > 1)
                                     {
                                         ShlinkRate = new int[] { System.Convert.ToInt16(array[1]) };
                                     }
                                 }
-                                if (filepath.Trim().Length > 0 && (filepath.Substring(0, 1) != "[" && filepath.Substring(0, 1) == "<"))
+                                if (line.Trim().Length > 0 && (line.Substring(0, 1) != "[" && line.Substring(0, 1) == "<"))
                                 {
-                                    string[] array = filepath.Split('=');
+                                    string[] array = line.Split('=');
 
                                     if (array.Length > 1)
                                     {
