@@ -1,5 +1,4 @@
 using ZenravikCmnLogNet;
-using System.Windows;
 using unitCmnMessageLoggerCsharp.messageTranslation;
 
 namespace unitCmnMessageLoggerCsharp

@@ -158,8 +158,6 @@ namespace unitCmnMessageLoggerCsharp.messageTranslation
         /// <param name="messageSetting"></param>
         public Message(MessageSetting messageSetting)
         {
-            List<string> FileList = null;
-
             // A null setting is replaced by a default one.
             if (messageSetting == null) messageSetting = new MessageSetting();
             _settingModel = messageSetting;
@@ -169,7 +167,7 @@ namespace unitCmnMessageLoggerCsharp.messageTranslation
             CurrentLanguage = _settingModel.Locale;
 
 
-            CreateMessageDataTabel(FileList);
+            CreateMessageDataTabel();
         }
 
         ~Message()
@@ -229,7 +227,7 @@ namespace unitCmnMessageLoggerCsharp.messageTranslation
         /// <summary>
         /// Massageテーブルアップデート
         /// </summary>
-        private void CreateMessageDataTabel(List<string> FileList)
+        private void CreateMessageDataTabel()
         {
 
             try
@@ -255,7 +253,7 @@ namespace unitCmnMessageLoggerCsharp.messageTranslation
                 else
                 {
                    // Distinct file names, so cultures sharing one file share one column.
-                   FileList = FileMap.Culture.GroupBy(x => x.FileName).ToList().Select(x => x.Key).ToList();
+                   List<string> FileList = FileMap.Culture.GroupBy(x => x.FileName).Select(x => x.Key).ToList();
 
                     foreach (string s in FileList)
                     {
@@ -285,7 +283,7 @@ namespace unitCmnMessageLoggerCsharp.messageTranslation
         {
 
             //重複したファイルだけを抽出、リスト化
-            string[] FileList = FileMap.Culture.GroupBy(x => x.FileName).ToList().Select(x => x.Key).ToArray();
+            string[] FileList = FileMap.Culture.GroupBy(x => x.FileName).Select(x => x.Key).ToArray();
             // Index order matches column order minus the key column.
             FontName = new string[FileList.Length];
             ShlinkRate = new int[FileList.Length];
